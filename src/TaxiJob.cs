@@ -2,12 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using CarControl;
 using UnityStandardAssets.Characters.ThirdPerson;
-using UnityEngine.UI;
-using UnityEngine.UI.ProceduralImage;
 using System;
-using EasyAudioSuite;
-using VehiclePhysics;
-using UnityEngine.SceneManagement;
 
 public class TaxiJob : MonoBehaviour
 {

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace CarControl
+{
+    public class CarLife : MonoBehaviour
+    {
+        public float CurrentHealth = 100;
+    }
+}
