@@ -31,7 +31,7 @@ public class TaxiJob : MonoBehaviour
     /// </summary>
     int indexPosition = -1;
 
-    CharLife passenger_charLige = null;
+    CharLife passenger_charLife = null;
     CarLife passenger_Car = null;
 
     Transform tr_playerCar = null;
@@ -69,7 +69,7 @@ public class TaxiJob : MonoBehaviour
 
     void OnEnable()
     {
-        GTAQuestSystem.OnQuestCompleted += OnQuestComplate;
+        GTAQuestSystem.OnQuestCompleted += OnQuestComplete;
         CarEnterBtn.inst.OnGetInTheCar.AddListener(OnGetInTheCar);
         CarEnterBtn.inst.OnGetOutTheCar.AddListener(OnGetOutTheCar);
 
@@ -78,7 +78,7 @@ public class TaxiJob : MonoBehaviour
 
     void OnDisable()
     {
-        GTAQuestSystem.OnQuestCompleted -= OnQuestComplate;
+        GTAQuestSystem.OnQuestCompleted -= OnQuestComplete;
         CarEnterBtn.inst.OnGetInTheCar.RemoveListener(OnGetInTheCar);
         CarEnterBtn.inst.OnGetOutTheCar.RemoveListener(OnGetOutTheCar);
     }
@@ -86,7 +86,7 @@ public class TaxiJob : MonoBehaviour
     void Update()
     {
         // Checked before any stage, so the passenger's death fails the quest at every step.
-        if(passenger_charLige.CurrentHealth <= 0)
+        if(passenger_charLife.CurrentHealth <= 0)
         {
             transform.GetComponentInParent<BaseQuest>().Completed(false);
             return;
@@ -187,7 +187,7 @@ public class TaxiJob : MonoBehaviour
         GameObject passenger = SpawnHuman(positions[indexPosition]);
         passenger.AddComponent<IndicateObjOnMap>();
 
-        passenger_charLige = passenger.GetComponent<CharLife>();
+        passenger_charLife = passenger.GetComponent<CharLife>();
         tr_passenger = passenger.transform;
 
         botAIChar = passenger.GetComponent<AICharacter>();
@@ -262,27 +262,27 @@ public class TaxiJob : MonoBehaviour
     /// <summary>
     /// Спавним npc, нашего пассажира: если isRandom, то спавним случайного NPC, иначе конкретного NPC по npcName
     /// </summary>
-    GameObject SpawnHuman(DataPositions positions)
+    GameObject SpawnHuman(DataPositions stop)
     {
         GameObject npc = null;
 
         // get random npc
-        if (positions.isRandom)
+        if (stop.isRandom)
         {
             npc = NpcAsset.Instance.GetRandomNpc(NpcTypes.NpcType.footPassangers).gameObject;
         }
         else
         {
-            npc = NpcAsset.Instance.GetExactNpc(positions.npcName).gameObject;
+            npc = NpcAsset.Instance.GetExactNpc(stop.npcName).gameObject;
         }
 
-        var handler = Instantiate(npc);
-        handler.transform.position = positions.startPosition.transform.position;
+        var passenger = Instantiate(npc);
+        passenger.transform.position = stop.startPosition.transform.position;
 
-        return handler;
+        return passenger;
     }
 
-    void OnQuestComplate(bool state)
+    void OnQuestComplete(bool state)
     {
         if (state)
         {
