@@ -39,7 +39,7 @@ public class TaxiJob : MonoBehaviour
 
     AICharacter botAIChar;
     RagdollHelper ragdoll;
-    UnityStandardAssets.Characters.ThirdPerson.ThirdPersonCharacter botTPC;
+    ThirdPersonCharacter botTPC;
 
     public bool ambulance;
 
@@ -102,8 +102,7 @@ public class TaxiJob : MonoBehaviour
             // A car held from the previous stop can pick up at 5 units while still in NONE.
             if (tr_playerCar) // player controll car or Taxi NPC car
             {
-                float length = (tr_passenger.position - tr_playerCar.position).magnitude;
-                if (length <= 5)
+                if ((tr_passenger.position - tr_playerCar.position).magnitude <= 5)
                 {
                     tr_passenger.gameObject.SetActive(false);
                     stageQuest = STAGE_QUEST.TAKE_PASSENGER;
@@ -192,7 +191,7 @@ public class TaxiJob : MonoBehaviour
 
         botAIChar = passenger.GetComponent<AICharacter>();
         ragdoll = passenger.GetComponent<RagdollHelper>();
-        botTPC = passenger.GetComponent<UnityStandardAssets.Characters.ThirdPerson.ThirdPersonCharacter>();
+        botTPC = passenger.GetComponent<ThirdPersonCharacter>();
 
         // A player already driving at the start of a stop can pick up without getting in again.
         tr_playerCar = CarEnterBtn.inst.GetTargetCar();
